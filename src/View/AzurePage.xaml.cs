@@ -28,8 +28,11 @@ namespace JalvoNor.View
         {
             await RefreshTodoItems();
         }
-        private void CheckBoxComplete_Checked(object sender, RoutedEventArgs e)
+        private async void CheckBoxComplete_Checked(object sender, RoutedEventArgs e)
         {
+            var todoItem = (TodoItem)((CheckBox)sender).DataContext;
+            todoItem.Complete = true;
+            await App.MobileService.GetTable<TodoItem>().UpdateAsync(todoItem);
         }
         async Task InsertTodoItem(TodoItem todoItem)
         {
