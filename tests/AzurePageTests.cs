@@ -95,6 +95,18 @@ namespace JalvoNor.Tests
         }
 
         [Fact]
+        public async Task InsertingItemStoresIt()
+        {
+            var page = Open(Backend.Url);
+            var item = new TodoItem { Text = "inserted", Complete = true };
+
+            await (Task)typeof(AzurePage).GetMethod("InsertTodoItem", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(page, new object[] { item });
+
+            Assert.Contains(await table.ToCollectionAsync(), i => i.Id == item.Id);
+        }
+
+        [Fact]
         public async Task BackendErrorShowsTryAgain()
         {
             var page = Open(Backend.Url + "/missing");

@@ -40,8 +40,6 @@ namespace JalvoNor.View
             await App.MobileService.GetTable<TodoItem>().InsertAsync(todoItem);
             // Update completion status.
             await App.MobileService.GetTable<TodoItem>().UpdateAsync(todoItem);
-            // Delete item.
-            await App.MobileService.GetTable<TodoItem>().DeleteAsync(todoItem);
         }
         async Task RefreshTodoItems()
         {
