@@ -55,11 +55,6 @@ namespace Microsoft.WindowsAzure.MobileServices
             return Send(HttpMethod.Patch, uri + "/" + Id(item), item);
         }
 
-        public Task DeleteAsync(T item)
-        {
-            return Send(HttpMethod.Delete, uri + "/" + Id(item), default);
-        }
-
         /// <summary>
         /// The predicate is translated into an OData $filter, so the server does the filtering.
         /// </summary>
